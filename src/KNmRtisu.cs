@@ -52,8 +52,8 @@ namespace KNmRtisuBD
         /// </summary>
         private void InicializaServer()
         {
-            // A new channel is built from the last values passed to Set_Appserver. The old channel
-            // is replaced without being closed or aborted here.
+            // A new channel is built from the last values passed to Set_Appserver, which aborts
+            // the old one.
             Set_Appserver(g_valueA, g_valueB);
 
             // InicializaServer replays the login with the input stored by the last ProgramLogin,
@@ -70,6 +70,8 @@ namespace KNmRtisuBD
             g_valueB = valueB;
             // Each call replaces the channel, so the session-bound login state on the server
             // belongs to the new channel only. Callers must log in again after calling this.
+            if (com != null)
+                ((System.ServiceModel.IClientChannel)com).Abort();
             com = new KactusDiscovery.ServiceWrapper<KNmRtisuBD.ServiceReference.IKNmRtisuWCF>(valueA, valueB).Channel;
         }
 
