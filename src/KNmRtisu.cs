@@ -363,7 +363,7 @@ namespace KNmRtisuBD
                 object[] pData;
 
                 int returnTemp = com.ProgramLogin(args, out pData, out p_txtError);
-                p_data_out = (object)pData;
+                p_data_out = pData;
                 return returnTemp;
             }
             catch (System.ServiceModel.FaultException ex)
@@ -495,7 +495,7 @@ namespace KNmRtisuBD
                 object[] pArrProgramaTemp = (object[])pArrPrograma;
                 object[] pData;
                 com.BuscarPathProgramaArreglo(pArrProgramaTemp, pStParams, pStTipUsua, pStCodUsua, out pData);
-                pDataOUT = (object)pData;
+                pDataOUT = pData;
             }
             catch (System.ServiceModel.FaultException ex)
             {
@@ -522,8 +522,7 @@ namespace KNmRtisuBD
             try
             {
                 object[] PDataINTemp = (object[])pDataIN;
-                int returnTemp = com.GenerarRMT(PDataINTemp);
-                return returnTemp;
+                return com.GenerarRMT(PDataINTemp);
             }
             catch (System.ServiceModel.FaultException ex)
             {
